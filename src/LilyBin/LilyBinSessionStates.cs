@@ -1,0 +1,11 @@
+namespace LilyBin
+{
+    public enum LilyBinSessionStates
+    {
+        Initial,
+        UploadRequestSent,
+        DownloadFilesSent,
+        Completed,
+        Error
+    }
+}
