@@ -388,24 +388,49 @@ namespace MusicObjects
             quality = q;
         }
 
+        /// <summary>
+        /// Up from pc1 to pc2 within one octave, so pc1.PitchClassTranspose(this) gives pc2.
+        /// </summary>
         public void GetPitchClassInterval(PitchClass pc1, PitchClass pc2)
         {
-
+            Heptatonic major = new Heptatonic(Heptatonic.Mode.Major);
+            int p1 = (int)pc1.pitchname, p2 = (int)pc2.pitchname;
+            Measure((p2 - p1 + 7) % 7, major.majorsums[p2] + (p2 < p1 ? 12 : 0) - major.majorsums[p1] + (int)(pc2.alteration - pc1.alteration));
         }
 
         public void GetPitchInterval(Pitch p1, Pitch p2)
         {
-
+            Measure((int)p2.pitchname + p2.octave * 7 - (int)p1.pitchname - p1.octave * 7, p2.ToMidiNoteNumber() - p1.ToMidiNoteNumber());
         }
 
+        /// <summary>
+        /// Up from d1 to d2 within one octave, in h's mode.
+        /// </summary>
         public void GetDegreeInterval(Degree d1, Degree d2, Heptatonic h)
         {
-
+            Measure((d2.degreename - d1.degreename + 7) % 7, Semitones(d2.degreename, h) + (d2.degreename < d1.degreename ? 12 : 0) - Semitones(d1.degreename, h));
         }
 
         public void GetEsxtendedDegreeInterval(ExtendedDegree d1, ExtendedDegree d2, Heptatonic h)
         {
+            Measure(d2.ToInt() - d1.ToInt(), d2.octave * 12 + Semitones(d2.degreename, h) - d1.octave * 12 - Semitones(d1.degreename, h));
+        }
 
+        static int Semitones(DegreeName d, Heptatonic h)
+        {
+            return h.majorsums[(int)d] + h.modedeviations[(int)d];
+        }
+
+        /// <summary>
+        /// Sets number and quality from the signed letter steps and semitones from the first note
+        /// to the second: a second down (steps -1, semitones -1) is a Minor Second, (-2, -1).
+        /// </summary>
+        void Measure(int steps, int semitones)
+        {
+            int direction = steps < 0 ? -1 : 1;
+            steps *= direction;
+            number = direction * (steps + 1);
+            quality = direction * semitones - 12 * (steps / 7) - new Heptatonic(Heptatonic.Mode.Major).majorsums[steps % 7];
         }
 
         public void ReduceToSimple()
@@ -672,10 +697,11 @@ namespace MusicObjects
                 {
                     if ((int)degreename + step.number + 1 < 0)
                     {
-                        // C# integer division truncates toward zero, so an index from -1 to -6
-                        // gives 0 here and the - 1 supplies the borrow. (int)degreename 0 with
-                        // Step(-2) gives index -1, so octave falls by 1 and the degree becomes 6.
-                        octave += ((int)degreename + step.number + 1) / 7 - 1;
+                        // Floors the 0-based target index by 7; C# integer division truncates toward
+                        // zero, so 6 is taken off first. (int)degreename 0 with Step(-2) gives index
+                        // -1, so octave falls by 1 and the degree becomes 6; Step(-8) gives -7, one
+                        // octave down.
+                        octave += ((int)degreename + step.number - 5) / 7;
                     }
                     degreename = (DegreeName)(((int)degreename + step.number + 148) % 7);
                 }
@@ -1167,9 +1193,10 @@ namespace MusicObjects
                 // Walks letters downward, adding the step that ends on each letter, so a counts
                 // the natural semitones spanned. For E down a Major third (-3, 0), E to D adds 2
                 // and D to C adds 2, so a is 4, the result is C, and the alteration is unchanged.
+                // The step below a letter is at index letter - 1, taken as + 6 so C reads B to C.
                 for (int i = 0; i > (interval.number + 1) % 7; i--)
                 {
-                    a += major.majorsteps[((int)pitchname + i - 1) % 7];
+                    a += major.majorsteps[((int)pitchname + i + 6) % 7];
                 }
 
                 // This moves the letter down by |number| - 1. C# % keeps the sign of the dividend,
@@ -1233,19 +1260,20 @@ namespace MusicObjects
             int a = 0;
             // The octave carry is judged on the letter before PitchClassTranspose changes it, so
             // this must run first. For A (5) up a third, 5 + 3 - 1 = 7 > 6, so the octave carries.
-            if (interval.number > 0 && (int)pitchname + interval.number % 7 - 1 > 6)
+            if (interval.number > 0 && (int)pitchname + (interval.number - 1) % 7 > 6)
             {
                 a += 1;
             }
 
-            else if (interval.number < 0 && (int)pitchname + interval.number % 7 + 1 < 0)
+            else if (interval.number < 0 && (int)pitchname + (interval.number + 1) % 7 < 0)
             {
                 a -= 1;
             }
 
-            // interval.number / 7 is already integer division, so A up a tenth (10) adds the carry
-            // 1 plus 10 / 7 = 1, two octaves up to C.
-            octave += a + (int)System.Math.Truncate((double)(interval.number / 7));
+            // The letter moves by |number| - 1 steps, so whole octaves are counted from that: A up
+            // a tenth (10) adds the carry 1 plus 9 / 7 = 1, two octaves up to C, and C up a
+            // seventh (7) stays in its octave.
+            octave += a + (interval.number - System.Math.Sign(interval.number)) / 7;
             PitchClassTranspose(interval);
         }
 
