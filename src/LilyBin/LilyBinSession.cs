@@ -64,12 +64,12 @@ namespace LilyBin
         /// <summary>
         /// The address where the code will be sent.
         /// </summary>
-        private Uri GeneratorUri = new Uri("https://7icpm9qr6a.execute-api.us-west-2.amazonaws.com/prod/prepare_preview/stable");
+        private Uri GeneratorUri = new Uri(Environment.GetEnvironmentVariable("LILYBIN_GENERATOR_URL") ?? "https://7icpm9qr6a.execute-api.us-west-2.amazonaws.com/prod/prepare_preview/stable");
 
         /// <summary>
         /// The prefix to which you have to attach the id downloaded in the json result.
         /// </summary>
-        private string DownloadUrl = "https://s3-us-west-2.amazonaws.com/lilybin-scores/";
+        private string DownloadUrl = Environment.GetEnvironmentVariable("LILYBIN_DOWNLOAD_URL") ?? "https://s3-us-west-2.amazonaws.com/lilybin-scores/";
 
         /// <summary>
         /// The class used to create the json serialize.
