@@ -76,8 +76,6 @@ namespace BestHTTP
                 if (contentType != null)
                     message.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
             }
-            if (DisableCache)
-                message.Headers.CacheControl = new System.Net.Http.Headers.CacheControlHeaderValue { NoCache = true };
             State = HTTPRequestStates.Processing;
             Task.Run(Run);
         }

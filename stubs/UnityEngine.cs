@@ -152,7 +152,7 @@ namespace UnityEngine
 
         public static float value => (float)generator.NextDouble();
 
-        public static int Range(int min, int max) => min < max ? generator.Next(min, max) : min;
+        public static int Range(int min, int max) => generator.Next(min, max);
     }
 
     public static class Mathf
