@@ -57,8 +57,6 @@ namespace UnityEngine
     public class Component
     {
         public GameObject gameObject { get; internal set; }
-
-        public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
     }
 
     public class MonoBehaviour : Component
@@ -128,8 +126,6 @@ namespace UnityEngine
 
         public static Color green => new Color(0, 1, 0);
         public static Color red => new Color(1, 0, 0);
-
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
     public class AudioClip
