@@ -70,6 +70,13 @@ public class MusicObjectsTests
         Assert.Equal((-6, -1), (i.number, i.quality));
         i.GetEsxtendedDegreeInterval(new ExtendedDegree(DegreeName.I, 4), new ExtendedDegree(DegreeName.III, 5), minor);
         Assert.Equal((10, -1), (i.number, i.quality));
+
+        foreach (var (compound, simple) in new[] { (7, 7), (14, 7), (9, 2), (-14, -7) })
+        {
+            i = new Interval(compound, 0);
+            i.ReduceToSimple();
+            Assert.Equal(simple, i.number);
+        }
     }
 
     [Fact]

@@ -435,9 +435,9 @@ namespace MusicObjects
 
         public void ReduceToSimple()
         {
-            // Keeps the remainder of number over 7: 9 becomes 2, a multiple of 7 becomes 0, and a
-            // negative number stays negative.
-            number = number % 7;
+            // Takes whole octaves off the letter steps, |number| - 1: 9 becomes 2, 14 becomes 7, 8
+            // becomes 1, and a negative number stays negative.
+            number = (number - System.Math.Sign(number)) % 7 + System.Math.Sign(number);
         }
 
         public void Invert()
