@@ -36,8 +36,16 @@ public class LilyBinDemo : MonoBehaviour
         editorPanel.gameObject.SetActive(false);
         statusPanel.gameObject.SetActive(true);
         statusText.text = string.Empty;
-        // Throws while a previous upload or its downloads are still running.
-        lilyBinSession.Upload(scoreInputField.text);
+        // Upload throws while a previous upload or its downloads are still running; the panel
+        // then shows why, and the running upload's messages follow.
+        try
+        {
+            lilyBinSession.Upload(scoreInputField.text);
+        }
+        catch (System.Exception e)
+        {
+            statusText.text = e.Message;
+        }
     }
 
     public void StatusPanel_OkButton()

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using LilyBin;
 using Xunit;
 
@@ -84,6 +87,46 @@ public class LilyBinSessionTests
         Assert.False(session.UploadResult.files.midi);
         Assert.Null(session.MIDI);
         Assert.StartsWith("%PDF", Encoding.ASCII.GetString(session.PDF, 0, 4));
+    }
+
+    [Fact]
+    public void NewUploadAfterAFailedDownloadDropsTheEarlierUploadsOtherDownload()
+    {
+        // Downloads from here: every PDF is missing, and the MIDI answers only once released.
+        int port = Frames.FreePort();
+        HttpListener files = new HttpListener();
+        files.Prefixes.Add($"http://127.0.0.1:{port}/");
+        files.Start();
+        ManualResetEventSlim release = new ManualResetEventSlim();
+        Task.Run(() =>
+        {
+            while (true)
+            {
+                HttpListenerContext context = files.GetContext();
+                Task.Run(() =>
+                {
+                    bool midi = context.Request.Url.AbsolutePath.EndsWith(".midi");
+                    if (midi)
+                        release.Wait();
+                    context.Response.StatusCode = midi ? 200 : 404;
+                    context.Response.Close();
+                });
+            }
+        });
+
+        LilyBinSession session = Session(new LilyBinSession(Environment.GetEnvironmentVariable("LILYBIN_GENERATOR_URL"), $"http://127.0.0.1:{port}/"));
+        session.Upload(Score);
+        Ended(session);
+        session.Upload(Score);
+        release.Set();
+        Thread.Sleep(300);
+        Ended(session);
+        files.Stop();
+
+        Assert.Equal(new[] { LilyBinSessionStates.UploadRequestSent, LilyBinSessionStates.DownloadFilesSent, LilyBinSessionStates.Error,
+            LilyBinSessionStates.UploadRequestSent, LilyBinSessionStates.DownloadFilesSent, LilyBinSessionStates.Error }, states);
+        Assert.Equal(2, errors.Count);
+        Assert.All(errors, error => Assert.StartsWith("OnDownloadPDFFinished", error));
     }
 
     [Fact]

@@ -96,6 +96,12 @@ namespace LilyBin
         /// </summary>
         public LilyBinSessionStates State { get; private set; }
 
+        /// <summary>
+        /// The download requests of the last upload. A reply to any other request belongs to an
+        /// earlier upload and is dropped.
+        /// </summary>
+        private HTTPRequest pdfRequest, midiRequest;
+
 
         /// <summary>
         /// Initializes the LilyBinSession with the last stable version
@@ -136,10 +142,11 @@ namespace LilyBin
                 throw new Exception("Already downloading last Upload request's results!");
 
             // Cleared before sending, so the completion checks in the download callbacks never see
-            // data from an earlier upload.
+            // data from an earlier upload, whose downloads may still be running after an error.
             PDF = null;
             MIDI = null;
             UploadResult = null;
+            pdfRequest = midiRequest = null;
             
             HTTPRequest request = new HTTPRequest(GeneratorUri, HTTPMethods.Post, OnUploadRequestFinished);
             request.DisableCache = true;
@@ -247,7 +254,7 @@ namespace LilyBin
             // The t parameter makes every URL unique, so no cache returns an earlier file for the
             // same id. For example, id "a" gives DownloadUrl + "a.pdf?t=" followed by a signed
             // 64-bit number from the current time.
-            HTTPRequest request = new HTTPRequest(new Uri(uri), OnDownloadPDFFinished);
+            HTTPRequest request = pdfRequest = new HTTPRequest(new Uri(uri), OnDownloadPDFFinished);
             request.DisableCache = true;
             request.Send();
         }
@@ -259,7 +266,7 @@ namespace LilyBin
         {
             // Same cache-busting query as the PDF request.
             var uri = DownloadUrl + UploadResult.id + ".midi?t=" + DateTime.UtcNow.ToBinary().ToString();
-            HTTPRequest request = new HTTPRequest(new Uri(uri), OnDownloadMIDIFinished);
+            HTTPRequest request = midiRequest = new HTTPRequest(new Uri(uri), OnDownloadMIDIFinished);
             request.DisableCache = true;
             request.Send();
         }
@@ -269,6 +276,9 @@ namespace LilyBin
         /// </summary>
         private void OnDownloadPDFFinished(HTTPRequest req, HTTPResponse resp)
         {
+            if (req != pdfRequest)
+                return;
+
             switch (req.State)
             {
                 // The request finished without any problem.
@@ -316,6 +326,9 @@ namespace LilyBin
         /// </summary>
         private void OnDownloadMIDIFinished(HTTPRequest req, HTTPResponse resp)
         {
+            if (req != midiRequest)
+                return;
+
             switch (req.State)
             {
                 case HTTPRequestStates.Finished:
