@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using MusicBrain;
 using MusicObjects;
 using Xunit;
@@ -8,6 +11,39 @@ using Xunit;
 public class RicercareTests
 {
     static int Span(int[] chord) => chord[0] - 1 + chord[1] - 1;
+
+    /// <summary>The score block of one texture, written from a fresh piece with the given seed.</summary>
+    static string Texture(string name, int seed)
+    {
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        Ricercare ricercare = new Ricercare();
+        foreach (string sequences in new[] { "completeDegreeSequences", "completeNoteSequences" })
+            ((IList)typeof(Ricercare).GetField(sequences, flags).GetValue(ricercare)).Clear();
+        UnityEngine.Random.seed = seed;
+        typeof(Ricercare).GetMethod(name, flags).Invoke(ricercare, null);
+        return ricercare.lilypond_score;
+    }
+
+    /// <summary>Each sequence's length in whole notes, the sequences ending at their fermatas.</summary>
+    static List<double> SequenceLengths(string staff)
+    {
+        List<double> lengths = new List<double>();
+        foreach (string sequence in staff.Split("\\fermata"))
+        {
+            double length = 0, tuplet = 1;
+            foreach (Match m in Regex.Matches(sequence, @"\\tuplet (\d+)/(\d+) \{|\}|>(\d+)"))
+            {
+                if (m.Groups[1].Success)
+                    tuplet = double.Parse(m.Groups[2].Value) / double.Parse(m.Groups[1].Value);
+                else if (m.Value == "}")
+                    tuplet = 1;
+                else
+                    length += tuplet / int.Parse(m.Groups[3].Value);
+            }
+            lengths.Add(length);
+        }
+        return lengths;
+    }
 
     [Fact]
     public void ComposesAWholeLilyPondFile()
@@ -23,6 +59,45 @@ public class RicercareTests
         Assert.Contains("\\layout", lilypond);
         Assert.Contains("\\midi { } }", lilypond);
         Assert.Equal(lilypond.Count(c => c == '{'), lilypond.Count(c => c == '}'));
+    }
+
+    [Fact]
+    public void FibonacciStavesEndEachSequenceTogether()
+    {
+        for (int seed = 0; seed < 40; seed++)
+        {
+            string[] staves = Texture("Fibonacci", seed).Split("\\new Staff = \"down\"");
+            List<double> up = SequenceLengths(staves[0]), down = SequenceLengths(staves[1]);
+            Assert.Equal(up.Count, down.Count);
+            for (int i = 0; i < up.Count - 1; i++)
+                Assert.Equal(up[i], down[i], 9);
+        }
+    }
+
+    [Fact]
+    public void MelodiaDoublesATwoNoteChordsFirstNoteAnOctaveBelow()
+    {
+        static string Down(string note) => note.EndsWith("'") ? note[..^1] : note + ",";
+        int twoNoteChords = 0;
+        for (int seed = 0; seed < 10; seed++)
+        {
+            string[] staves = Texture("Melodia", seed).Split("\\new Staff = \"down\"");
+            string[] up = staves[0].Split("\\fermata"), down = staves[1].Split("\\fermata");
+            for (int i = 0; i < up.Length - 1; i++)
+            {
+                MatchCollection chords = Regex.Matches(up[i], @" (\S+) 8--\[(\S+) (?: (\S+) )?\]");
+                MatchCollection lower = Regex.Matches(down[i], @"(\S+) (?:4\.|4|8) ");
+                for (int j = 0; j < chords.Count; j++)
+                {
+                    Group first = chords[j].Groups[1], second = chords[j].Groups[2];
+                    if (chords[j].Groups[3].Success || Down(first.Value) == second.Value)
+                        continue;
+                    twoNoteChords++;
+                    Assert.Equal(Down(first.Value), lower[j].Groups[1].Value);
+                }
+            }
+        }
+        Assert.True(twoNoteChords > 0);
     }
 
     [Fact]

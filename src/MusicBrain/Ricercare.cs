@@ -621,12 +621,12 @@ namespace MusicBrain
 								lilypond_score += "} ";
 							}
 						} else {
-							// Without changeBeaming, the 19-note layout has two 5/8 tuplets of
+							// Without changeBeaming, the 19-note layout has two 8/10 tuplets of
 							// eight halves (positions 0–7 and 10–17). Positions 8 and 9 sit
-							// between them as whole notes.
+							// between them as whole notes, so both branches last 25 halves.
 							if (j == 0 || j == 10) {
 								lilypond_score += "\\override TupletNumber.text = #tuplet-number::calc-fraction-text\n" +
-									"\\tuplet 5/8 { ";
+									"\\tuplet 8/10 { ";
 							}
 
 							if (j != 8 && j != 9) {
@@ -1161,7 +1161,7 @@ namespace MusicBrain
 						} else {
 							if (j == 0 || j == 10) {
 								lilypond_score += "\\override TupletNumber.text = #tuplet-number::calc-fraction-text\n" +
-									"\\tuplet 5/8 { ";
+									"\\tuplet 8/10 { ";
 							}
 
 							if (j != 8 && j != 9) {
@@ -2558,7 +2558,7 @@ namespace MusicBrain
 							if (!twoEight || j % 2 == 0) {
 								lilypond_score += "\\time 8/16\n\t"+ chord + "2";
 
-								if (j != 0)
+								if (twoEight && j != 0)
 									lilypond_score += ")";
 
 								lilypond_score += "\n\t";
@@ -2567,11 +2567,11 @@ namespace MusicBrain
 									chord + ottavi +"(\n\t";
 							}
 						} else {
-							// The last chord is a whole note under 16/16. At an even position it
-							// closes the slur opened by the odd chord before it.
+							// The last chord is a whole note under 16/16. With twoEight, at an even
+							// position it closes the slur opened by the odd chord before it.
 							lilypond_score += "\\time 16/16\n\t"+
 								chord + "1";
-							if (j%2==0)
+							if (twoEight && j%2==0)
 								lilypond_score += ")";
 							lilypond_score += "\n\t";
 						}
@@ -2702,7 +2702,7 @@ namespace MusicBrain
 							if (!twoEight || j % 2 == 0) {
 								lilypond_score += "\\time 8/16\n\t"+ chord + "2";
 
-								if (j != 0)
+								if (twoEight && j != 0)
 									lilypond_score += ")";
 
 								lilypond_score += "\n\t";
@@ -2713,7 +2713,7 @@ namespace MusicBrain
 						} else {
 							lilypond_score += "\\time 16/16\n\t"+
 								chord + "1";
-							if (j%2==0)
+							if (twoEight && j%2==0)
 								lilypond_score += ")";
 							lilypond_score += "\n\t";
 						}
@@ -3316,7 +3316,7 @@ namespace MusicBrain
 							" " + completeNoteSequences [i] [1].content [j].ToLilyPondString () + "8--[" +
 							completeNoteSequences [i] [2].content [j].ToLilyPondString () + "]";
 
-						lowerNote = completeNoteSequences [i] [1].content [j];
+						lowerNote = new CompleteNote (completeNoteSequences [i] [1].content [j].pitchname, completeNoteSequences [i] [1].content [j].alteration, completeNoteSequences [i] [1].content [j].octave, completeNoteSequences [i] [1].content [j].duration);
 						lowerNote.octave += -1;
 
 						if (lowerNote.ToMidiNoteNumber () == completeNoteSequences [i] [1].content [j].ToMidiNoteNumber () || lowerNote.ToMidiNoteNumber () == completeNoteSequences [i] [2].content [j].ToMidiNoteNumber ()) {
