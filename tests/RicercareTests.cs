@@ -16,6 +16,7 @@ public class RicercareTests
     static string Texture(string name, int seed)
     {
         const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+        MainScript.username = "Ada";
         Ricercare ricercare = new Ricercare();
         foreach (string sequences in new[] { "completeDegreeSequences", "completeNoteSequences" })
             ((IList)typeof(Ricercare).GetField(sequences, flags).GetValue(ricercare)).Clear();
