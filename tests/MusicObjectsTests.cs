@@ -66,9 +66,9 @@ public class MusicObjectsTests
         i.GetDegreeInterval(new Degree(DegreeName.VI), new Degree(DegreeName.I), new Heptatonic(Heptatonic.Mode.Major));
         Assert.Equal((3, -1), (i.number, i.quality));
 
-        i.GetEsxtendedDegreeInterval(new ExtendedDegree(DegreeName.I, 5), new ExtendedDegree(DegreeName.III, 4), new Heptatonic(Heptatonic.Mode.Major));
+        i.GetExtendedDegreeInterval(new ExtendedDegree(DegreeName.I, 5), new ExtendedDegree(DegreeName.III, 4), new Heptatonic(Heptatonic.Mode.Major));
         Assert.Equal((-6, -1), (i.number, i.quality));
-        i.GetEsxtendedDegreeInterval(new ExtendedDegree(DegreeName.I, 4), new ExtendedDegree(DegreeName.III, 5), minor);
+        i.GetExtendedDegreeInterval(new ExtendedDegree(DegreeName.I, 4), new ExtendedDegree(DegreeName.III, 5), minor);
         Assert.Equal((10, -1), (i.number, i.quality));
 
         foreach (var (compound, simple) in new[] { (7, 7), (14, 7), (9, 2), (-14, -7) })

@@ -157,9 +157,9 @@ namespace MusicObjects
 
         public float Get_Float()
         {
-            // Both sides are cast to float, so 3/4 gives 0.75 rather than 0, and a zero
+            // The numerator is cast to float, so 3/4 gives 0.75 rather than 0, and a zero
             // denominator gives infinity or NaN instead of throwing.
-            return (float)numerator / (float)denominator;
+            return (float)numerator / denominator;
         }
     }
 
@@ -411,7 +411,7 @@ namespace MusicObjects
             Measure((d2.degreename - d1.degreename + 7) % 7, Semitones(d2.degreename, h) + (d2.degreename < d1.degreename ? 12 : 0) - Semitones(d1.degreename, h));
         }
 
-        public void GetEsxtendedDegreeInterval(ExtendedDegree d1, ExtendedDegree d2, Heptatonic h)
+        public void GetExtendedDegreeInterval(ExtendedDegree d1, ExtendedDegree d2, Heptatonic h)
         {
             Measure(d2.ToInt() - d1.ToInt(), d2.octave * 12 + Semitones(d2.degreename, h) - d1.octave * 12 - Semitones(d1.degreename, h));
         }
