@@ -42,7 +42,7 @@ public class MainScript : MonoBehaviour
 
     string thealphabet = "qwertyuiopasdfghjklzxcvbnm";
 
-    private LilyBinSession lilyBinSession = new LilyBinSession("stable");
+    private LilyBinSession lilyBinSession = new LilyBinSession(LilyBinSession.STABLE);
 
     #region MAIN MENU SCREEN
 
