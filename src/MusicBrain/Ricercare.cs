@@ -1806,14 +1806,14 @@ namespace MusicBrain
 				completeNoteSequences.Add(cnsListA);
 			}
 
-			string pizzatostacc = String.Empty;
+			string expression = String.Empty;
 
 			// Below 61 bpm, an Italian expressive phrase is appended to the tempo text. ", come
 			// pioggia" is listed twice, so it comes up two times in ten.
 			if (tempo.bpm < 61) {
 				List<string> words = new List<string>() { ", come pioggia", ", come pioggia", ", quasi delle stalattiti sonore", ", pungente", ", come rugiada", ", pointillista", ", decostruito", ", appuntito", ", legatissimo", ", staccatissimo" };
 
-				pizzatostacc = words[UnityEngine.Random.Range(0, words.Count)];
+				expression = words[UnityEngine.Random.Range(0, words.Count)];
 			}
 
 			lilypond_score =
@@ -1824,7 +1824,7 @@ namespace MusicBrain
 				"\n\t\\new Staff = \"up\" {" +
 				"\n\t\t" +
 				"\n\t\t\\set Staff.midiInstrument = #\"harpsichord\"" +
-				"\n\t\t\\tempo \"" + tempo.marking + pizzatostacc + "\" 4 = " + tempo.bpm.ToString() +
+				"\n\t\t\\tempo \"" + tempo.marking + expression + "\" 4 = " + tempo.bpm.ToString() +
 				"\n\t\t \\omit BarNumber" +
 				"\n\t\t\\set Timing.defaultBarType = \"\"" +
 				"\n\t\t\\clef violin" +
@@ -1893,18 +1893,18 @@ namespace MusicBrain
             // Per sequence: one s8, then 3·count − 1 eighths, then one s8, for 3·count + 1
             // eighths. This matches three eighths per chord plus the s8 after the last one; for 13
             // chords it is 40 eighths.
-            string andre = String.Empty;
+            string rests = String.Empty;
 
             for (int i = 0; i < chords_number; i++)
             {
-                andre += "s8";
+                rests += "s8";
 
                 for (int j = 0; j < completeNoteSequences[i][0].content.Count * 3 - 1; j++)
                 {
-                    andre += "s8 ";
+                    rests += "s8 ";
                 }
 
-                andre += "s8 ";
+                rests += "s8 ";
             }
 
             lilypond_score +=
@@ -1916,7 +1916,7 @@ namespace MusicBrain
 				"\n	\\clef bass" +
 				"\n	\\override Staff.TimeSignature #'stencil = ##f " +
 				"\n	" + 
-				andre + 
+				rests + 
 				"\n     " +
                 "\n     }" +
                 "\n     " +
@@ -2466,7 +2466,7 @@ namespace MusicBrain
 
 					// The two interval terms add up to top minus bottom in semitones. Example: top
 					// 7 above middle and middle 4 above bottom gives 11.
-					int sixtHundred = (completeNoteSequences [i] [0].content [j].ToMidiNoteNumber () - completeNoteSequences [i] [1].content [j].ToMidiNoteNumber ())
+					int sixteenths = (completeNoteSequences [i] [0].content [j].ToMidiNoteNumber () - completeNoteSequences [i] [1].content [j].ToMidiNoteNumber ())
 					                 + (completeNoteSequences [i] [1].content [j].ToMidiNoteNumber () - completeNoteSequences [i] [2].content [j].ToMidiNoteNumber ());
 
 					// A span n from 1 to 15 sets the meter to n/16 and fills it with one chord
@@ -2474,7 +2474,7 @@ namespace MusicBrain
 					// tied: 5 = 8. + 8, 9 = 4. + 8., 10 = 4. + 4, 11 = 2 + 8., 13 = 2. + 16. A
 					// span of 0 or above 15 writes nothing for that chord.
 					if (mezza) {
-						switch (sixtHundred) {
+						switch (sixteenths) {
 						case 1:
 							lilypond_score += "\\time 1/16\n\t"+
 								chord + "16\n\t";
@@ -2617,11 +2617,11 @@ namespace MusicBrain
 						completeNoteSequences[i][1].content[j].ToLilyPondString() + " " +
 						completeNoteSequences[i][2].content[j].ToLilyPondString() + ">";
 
-					int sixtHundred = (completeNoteSequences [i] [0].content [j].ToMidiNoteNumber () - completeNoteSequences [i] [1].content [j].ToMidiNoteNumber ())
+					int sixteenths = (completeNoteSequences [i] [0].content [j].ToMidiNoteNumber () - completeNoteSequences [i] [1].content [j].ToMidiNoteNumber ())
 						+ (completeNoteSequences [i] [1].content [j].ToMidiNoteNumber () - completeNoteSequences [i] [2].content [j].ToMidiNoteNumber ());
 
 					if (mezza) {
-						switch (sixtHundred) {
+						switch (sixteenths) {
 						case 1:
 							lilypond_score += "\\time 1/16\n\t"+
 								chord + "16\n\t";
@@ -3206,7 +3206,7 @@ namespace MusicBrain
 			CompleteNote middleNote = new CompleteNote();
 			CompleteNote lowerNote = new CompleteNote();
 			int trannto;
-			bool arrivinin;
+			bool lowerWasInBass;
 
 			for (int i = 0; i < chords_number; i++)
 			{
@@ -3255,13 +3255,13 @@ namespace MusicBrain
 					// repeats that pitch, the repeat is dropped and only two eighths are written.
 					// j == 0 always writes all three, so each sequence starts full.
 					if (j == 0 || middleNote.ToMidiNoteNumber () != completeNoteSequences [i] [0].content [j].ToMidiNoteNumber ()) {
-						// arrivinin is taken from lowerNote as it stands here, after any swap
+						// lowerWasInBass is taken from lowerNote as it stands here, after any swap
 						// above has used it. A bass clef is inserted only when this flag is false
 						// and the new lower note goes below 56; a violin clef is inserted whenever
 						// the new note is above 55.
-						arrivinin = false;
+						lowerWasInBass = false;
 						if (lowerNote.ToMidiNoteNumber() < 56) {
-							arrivinin = true;
+							lowerWasInBass = true;
 						}
 
 						lilypond_score +=
@@ -3277,7 +3277,7 @@ namespace MusicBrain
 						}
 
 
-						if (!arrivinin && lowerNote.ToMidiNoteNumber () < 56) {
+						if (!lowerWasInBass && lowerNote.ToMidiNoteNumber () < 56) {
 							white += "\\clef bass\n";
 						}
 						if (lowerNote.ToMidiNoteNumber () > 55) {
@@ -3296,7 +3296,7 @@ namespace MusicBrain
 							lowerNote = completeNoteSequences [i] [2].content [j];
 							lowerNote.octave += -1;
 
-							if (!arrivinin && lowerNote.ToMidiNoteNumber () < 56) {
+							if (!lowerWasInBass && lowerNote.ToMidiNoteNumber () < 56) {
 								white += "\\clef bass\n";
 							}
 							if (lowerNote.ToMidiNoteNumber () > 55) {
@@ -3307,9 +3307,9 @@ namespace MusicBrain
 							lowerNote.ToLilyPondString () + "8 ";
 						}
 					} else {
-						arrivinin = false;
+						lowerWasInBass = false;
 						if (lowerNote.ToMidiNoteNumber() < 56) {
-							arrivinin = true;
+							lowerWasInBass = true;
 						}
 
 						lilypond_score +=
@@ -3324,7 +3324,7 @@ namespace MusicBrain
 						}
 
 
-						if (!arrivinin && lowerNote.ToMidiNoteNumber () < 56) {
+						if (!lowerWasInBass && lowerNote.ToMidiNoteNumber () < 56) {
 							white += "\\clef bass\n";
 						}
 						if (lowerNote.ToMidiNoteNumber () > 55) {
@@ -3343,7 +3343,7 @@ namespace MusicBrain
 							lowerNote = completeNoteSequences [i] [2].content [j];
 							lowerNote.octave += -1;
 
-							if (!arrivinin && lowerNote.ToMidiNoteNumber () < 56) {
+							if (!lowerWasInBass && lowerNote.ToMidiNoteNumber () < 56) {
 								white += "\\clef bass\n";
 							}
 							if (lowerNote.ToMidiNoteNumber () > 55) {
